@@ -37,7 +37,7 @@ namespace TSP_CalcFtrs
             List<object> NNs = new List<object> { 3, 5, 7, "N^1/3", "2(N^1/3)", "0.5(N^1/2)", "N^1/2" };
             string[] NNFeatures =
             {                
-                "nn{0}-mindeg", "nn{0}-maxdeg", "nn{0}-q1deg", "nn{0}-Mdeg", "nn{0}-q{0}deg", "nn{0}-avg", "nn{0}-std", "nn{0}-skew", 
+                "nn{0}-mindeg", "nn{0}-maxdeg", "nn{0}-q1deg", "nn{0}-Mdeg", "nn{0}-q3deg", "nn{0}-avg", "nn{0}-std", "nn{0}-skew", 
                 "nn{0}-sc", "nn{0}-sc-n", "nn{0}-wc", "nn{0}-wc-n", "nn{0}-sc/wc",
                 "nn{0}-sc-min", "nn{0}-sc-min-n", "nn{0}-sc-max", "nn{0}-sc-max-n", "nn{0}-sc-avg", "nn{0}-sc-avg-n", 
                 "nn{0}-sc-M", "nn{0}-sc-M-n", "nn{0}-sc-std", "nn{0}-sc-std-n", "nn{0}-sc-skew", "nn{0}-sc-skew-n",
@@ -57,9 +57,6 @@ namespace TSP_CalcFtrs
 
         internal void CalculateFeatures()
         {
-            for (int i = 1; i <= Vertices; i++)
-                vInfo[i] = new VertexInfo();
-
             // Make basic kd tree
             double[,] data = new double[Vertices, 2];
             int[] kdID = new int[Vertices];
@@ -86,11 +83,12 @@ namespace TSP_CalcFtrs
                 // list is shorter than FeatureNames for small instances.
                 if (nearestN <= 1)
                     continue;
+                for (int i = 1; i <= Vertices; i++)
+                    vInfo[i] = new VertexInfo();
                 int[] nnResults = new int[nearestN];
                 for (int i = 1; i <= Vertices; i++)
                 {
-                    // The query includes the point itself, so each point's own count also goes up
-                    // and the result holds the point plus nearestN - 1 others.
+                    // Self-matches are left out, so the result holds nearestN other points.
                     alglib.kdtreequeryknn(kdtree, new double[] { V[i].X, V[i].Y }, nearestN, false);
                     alglib.kdtreequeryresultstags(kdtree, ref nnResults);
                     NNEdge[i] = nnResults.ToList();
@@ -98,8 +96,6 @@ namespace TSP_CalcFtrs
                     // Update number of in edges for the vertices
                     for (int j = 0; j < nnResults.Length; j++)
                     {
-                        // Counts are never reset between neighbour sizes, so each degree feature
-                        // is cumulative over all sizes processed so far.
                         vInfo[nnResults[j]].NearestNeighbourCount++;
                     }
                 }
@@ -169,11 +165,11 @@ namespace TSP_CalcFtrs
             {
                 stats.Avg = x1 / count;
                 // Population variance from the sums; rounding can make it slightly negative, which
-                // the next line sets to zero only in some cases before the square root.
+                // the next line sets to zero before the square root.
                 double d1 = (x2 - (x1 * x1) / count) / count;
-                if (d1 < 0.0 && d1 > stats.Avg * 1.0e-7) d1 = 0.0;
+                if (d1 < 0.0 && d1 > -stats.Avg * 1.0e-7) d1 = 0.0;
                 stats.Std = Math.Sqrt(d1);
-                stats.Skew = x3 - 3.0 * x3 * stats.Avg + 3.0 * x1 * Math.Pow(stats.Avg, 2) - count * Math.Pow(stats.Avg, 3);
+                stats.Skew = x3 - 3.0 * x2 * stats.Avg + 3.0 * x1 * Math.Pow(stats.Avg, 2) - count * Math.Pow(stats.Avg, 3);
                 if (stats.Skew != 0) 
                     stats.Skew = count * Math.Pow(stats.Std, 3) / stats.Skew;
             }
@@ -188,8 +184,8 @@ namespace TSP_CalcFtrs
             List<double> cosangles = new List<double>();
             for (int i = 1; i <= Vertices; i++)
             {
-                // Asking for two neighbours with self-matches included, so in general result[0] is
-                // the point itself and only result[1] is another point.
+                // Asking for two neighbours with self-matches left out, so result[0] and result[1]
+                // are two other points.
                 alglib.kdtreequeryknn(kdtree, new double[] { V[i].X, V[i].Y }, 2, false);
                 alglib.kdtreequeryresultstags(kdtree, ref result);
 
@@ -291,9 +287,8 @@ namespace TSP_CalcFtrs
             }
 
             Features.Add(area.ToString(nfi));
-            // Share of all points that lie on the hull, counting without the origin point removed
-            // above.
-            Features.Add(((double)vertices.Count / Vertices).ToString(nfi)); // Measure of how circle-like the tour is
+            // Share of all points that lie on the hull, counting the origin point removed above.
+            Features.Add(((double)(vertices.Count + 1) / Vertices).ToString(nfi)); // Measure of how circle-like the tour is
                 
             // Add convex hull edge distances
             List<double> dist = new List<double>(vertices.Count);
