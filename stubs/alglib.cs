@@ -7,30 +7,25 @@ public class alglib
 {
     public class kdtree
     {
-        internal double[][] Points;
+        internal double[,] XY;
         internal int[] Tags;
+        internal int NX;
         internal int[] LastTags = new int[0];
     }
 
     public static void kdtreebuildtagged(double[,] xy, int[] tags, int nx, int ny, int normtype, out kdtree kdt)
     {
-        kdt = new kdtree { Points = new double[tags.Length][], Tags = (int[])tags.Clone() };
-        for (int i = 0; i < tags.Length; i++)
-        {
-            kdt.Points[i] = new double[nx];
-            for (int j = 0; j < nx; j++)
-                kdt.Points[i][j] = xy[i, j];
-        }
+        kdt = new kdtree { XY = xy, Tags = tags, NX = nx };
     }
 
     public static int kdtreequeryknn(kdtree kdt, double[] x, int k, bool selfmatch)
     {
         List<KeyValuePair<double, int>> found = new List<KeyValuePair<double, int>>();
-        for (int i = 0; i < kdt.Points.Length; i++)
+        for (int i = 0; i < kdt.Tags.Length; i++)
         {
             double d = 0.0;
-            for (int j = 0; j < x.Length; j++)
-                d += (kdt.Points[i][j] - x[j]) * (kdt.Points[i][j] - x[j]);
+            for (int j = 0; j < kdt.NX; j++)
+                d += (kdt.XY[i, j] - x[j]) * (kdt.XY[i, j] - x[j]);
             if (selfmatch || d > 0.0)
                 found.Add(new KeyValuePair<double, int>(d, kdt.Tags[i]));
         }
@@ -41,7 +36,7 @@ public class alglib
 
     public static void kdtreequeryresultstags(kdtree kdt, ref int[] tags)
     {
-        if (tags == null || tags.Length < kdt.LastTags.Length)
+        if (tags.Length < kdt.LastTags.Length)
             tags = new int[kdt.LastTags.Length];
         kdt.LastTags.CopyTo(tags, 0);
     }
