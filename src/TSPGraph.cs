@@ -140,8 +140,8 @@ namespace TSP_CalcFtrs
         }
 
         /// <summary>
-        /// Returns mean, population standard deviation and a skew term from running sums of values
-        /// divided by norm; with no values all three stay zero.
+        /// Returns mean, population standard deviation and skewness from running sums of values
+        /// divided by norm; with no values all three stay zero, and with no spread the skewness.
         /// </summary>
         internal Statistics comp_ass(IEnumerable<double> values, double norm)
         {
@@ -164,14 +164,14 @@ namespace TSP_CalcFtrs
             if (count > 0)
             {
                 stats.Avg = x1 / count;
-                // Population variance from the sums; rounding can make it slightly negative, which
-                // the next line sets to zero before the square root.
+                // Population variance from the sums; for equal values rounding can leave it slightly
+                // off zero either way, which the next line sets to zero before the square root.
                 double d1 = (x2 - (x1 * x1) / count) / count;
-                if (d1 < 0.0 && d1 > -stats.Avg * 1.0e-7) d1 = 0.0;
+                if (Math.Abs(d1) < stats.Avg * stats.Avg * 1.0e-10) d1 = 0.0;
                 stats.Std = Math.Sqrt(d1);
                 stats.Skew = x3 - 3.0 * x2 * stats.Avg + 3.0 * x1 * Math.Pow(stats.Avg, 2) - count * Math.Pow(stats.Avg, 3);
                 if (stats.Skew != 0) 
-                    stats.Skew = count * Math.Pow(stats.Std, 3) / stats.Skew;
+                    stats.Skew = stats.Std > 0 ? stats.Skew / (count * Math.Pow(stats.Std, 3)) : 0.0;
             }
 
             return stats;
