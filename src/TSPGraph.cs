@@ -198,6 +198,8 @@ namespace TSP_CalcFtrs
 
                 double cosTheta = (midPt.X * xMidPt.X + midPt.Y * xMidPt.Y) / 
                                   Math.Sqrt((midPt.X * midPt.X + midPt.Y * midPt.Y) * (xMidPt.X * xMidPt.X + xMidPt.Y * xMidPt.Y));
+                // Rounding can put neighbours in line just past -1 or 1, where Acos gives NaN
+                cosTheta = Math.Max(-1.0, Math.Min(1.0, cosTheta));
                 cosangles.Add(cosTheta);
                 if(double.IsNaN(Math.Acos(cosTheta)))
                     MessageBox.Show("oops ");

@@ -108,6 +108,13 @@ namespace TSP_CalcFtrs.Tests
             Assert.DoesNotContain(features, f => double.IsNaN(f.Value));
             Assert.Equal(0, features["nn3-wc-std-n"]);
             Assert.Equal(0, features["nn3-wc-skew-n"]);
+
+            // A grid whose two nearest neighbours lie in line on either side of each inner point
+            double[][] grid = Enumerable.Range(0, 100).Select(i => new[] { 1.1 * (i / 10) + 0.37, 0.7 * (i % 10) + 0.13 }).ToArray();
+            features = Features(grid);
+            Assert.DoesNotContain(features, f => double.IsNaN(f.Value));
+            Assert.Equal(-1, features["nn2cosangle-min"]);
+            Assert.Equal(Math.PI, features["nn2angle-max"], 12);
         }
 
         [Fact]
