@@ -141,7 +141,7 @@ namespace TSP_CalcFtrs
 
         /// <summary>
         /// Returns mean, population standard deviation and skewness from running sums of values
-        /// divided by norm; with no values all three stay zero, and with no spread the skewness.
+        /// divided by norm; with no values all three stay zero, and with no spread the skewness does.
         /// </summary>
         internal Statistics comp_ass(IEnumerable<double> values, double norm)
         {
