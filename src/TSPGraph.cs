@@ -120,7 +120,7 @@ namespace TSP_CalcFtrs
                 Features.Add(nndeg[nndeg.Count / 2].ToString());
                 Features.Add(nndeg[(nndeg.Count * 3) / 4].ToString());
 
-                var nni = comp_ass(nndeg.Select(x => (double)x), 1.0);
+                var nni = CalculateStatistics(nndeg.Select(x => (double)x), 1.0);
                 Features.Add(nni.Avg.ToString(nfi));
                 Features.Add(nni.Std.ToString(nfi));
                 Features.Add(nni.Skew.ToString(nfi));
@@ -143,7 +143,7 @@ namespace TSP_CalcFtrs
         /// Returns mean, population standard deviation and skewness from running sums of values
         /// divided by norm; with no values all three stay zero, and with no spread the skewness does.
         /// </summary>
-        internal Statistics comp_ass(IEnumerable<double> values, double norm)
+        internal Statistics CalculateStatistics(IEnumerable<double> values, double norm)
         {
             Statistics stats = new Statistics();
 
@@ -209,7 +209,7 @@ namespace TSP_CalcFtrs
             double min = angles.Min();
             double max = angles.Max();
             double median = angles[angles.Count / 2];
-            var stats = comp_ass(angles, 1.0);
+            var stats = CalculateStatistics(angles, 1.0);
             Features.Add(min.ToString(nfi)); 
             Features.Add(stats.Avg.ToString(nfi));
             Features.Add(max.ToString(nfi));
@@ -220,7 +220,7 @@ namespace TSP_CalcFtrs
             min = cosangles.Min();
             max = cosangles.Max();
             median = cosangles[cosangles.Count / 2];
-            stats = comp_ass(cosangles, 1.0);
+            stats = CalculateStatistics(cosangles, 1.0);
             Features.Add(min.ToString(nfi));
             Features.Add(stats.Avg.ToString(nfi));
             Features.Add(max.ToString(nfi));
@@ -302,7 +302,7 @@ namespace TSP_CalcFtrs
             dist.Sort();
                 
             min = dist.First(); max = dist.Last(); median = dist[dist.Count() / 2];
-            stats = comp_ass(dist, 1);
+            stats = CalculateStatistics(dist, 1);
             Features.Add(min.ToString(nfi));
             Features.Add(stats.Avg.ToString(nfi));
             Features.Add(max.ToString(nfi));
@@ -333,7 +333,7 @@ namespace TSP_CalcFtrs
             // If every point lies on the hull the list is empty, so a single zero keeps First,
             // Last and the median defined.
             if (dists2Hull.Count == 0) dists2Hull.Add(0);
-            stats = comp_ass(dists2Hull, 1.0);
+            stats = CalculateStatistics(dists2Hull, 1.0);
 
             min = dists2Hull.First(); max = dists2Hull.Last(); median = dists2Hull[dists2Hull.Count() / 2];
             Features.Add(min.ToString(nfi));
@@ -464,10 +464,10 @@ namespace TSP_CalcFtrs
             Features.Add((componentSizes.Last() * 1.0 / Vertices).ToString(nfi));
 
             // statistics of component size distribution
-            var x = comp_ass(componentSizes.Select(x1 => (double)x1), 1);
+            var x = CalculateStatistics(componentSizes.Select(x1 => (double)x1), 1);
             // Same statistics with sizes divided by Vertices, giving size as a fraction of the
             // instance.
-            var y = comp_ass(componentSizes.Select(x1 => (double)x1), Vertices);
+            var y = CalculateStatistics(componentSizes.Select(x1 => (double)x1), Vertices);
 
             Features.Add(x.Avg.ToString(nfi));
             Features.Add(y.Avg.ToString(nfi));

@@ -120,17 +120,17 @@ namespace TSP_CalcFtrs.Tests
         [Fact]
         public void StatisticsOfSymmetricSkewedAndEqualSamples()
         {
-            TSPGraph.Statistics stats = new TSPGraph().comp_ass(new double[] { 1, 2, 3 }, 1.0);
+            TSPGraph.Statistics stats = new TSPGraph().CalculateStatistics(new double[] { 1, 2, 3 }, 1.0);
             Assert.Equal(2, stats.Avg, 12);
             Assert.Equal(Math.Sqrt(2.0 / 3.0), stats.Std, 12);
             Assert.Equal(0, stats.Skew, 12);
 
             // Deviations -1, -1 and 2: third moment 2 over a standard deviation of sqrt(2) cubed
-            stats = new TSPGraph().comp_ass(new double[] { 1, 1, 4 }, 1.0);
+            stats = new TSPGraph().CalculateStatistics(new double[] { 1, 1, 4 }, 1.0);
             Assert.Equal(Math.Sqrt(0.5), stats.Skew, 12);
 
             // Six equal values, each 1/6 once divided by the norm
-            stats = new TSPGraph().comp_ass(Enumerable.Repeat(1.0, 6), 6.0);
+            stats = new TSPGraph().CalculateStatistics(Enumerable.Repeat(1.0, 6), 6.0);
             Assert.Equal(0, stats.Std);
             Assert.Equal(0, stats.Skew);
         }
