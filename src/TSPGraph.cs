@@ -153,11 +153,10 @@ namespace TSP_CalcFtrs
             int count = 0;
             foreach (double val in values)
             {
-                double d1 = val;
-                double d2 = d1 / norm; d1 = d2 * d2; double d3 = d1 * d2;
-                x1 += d2;
-                x2 += d1;
-                x3 += d3;
+                double x = val / norm;
+                x1 += x;
+                x2 += x * x;
+                x3 += x * x * x;
                 count++;
             }
 
@@ -166,9 +165,9 @@ namespace TSP_CalcFtrs
                 stats.Avg = x1 / count;
                 // Population variance from the sums; for equal values rounding can leave it slightly
                 // off zero either way, which the next line sets to zero before the square root.
-                double d1 = (x2 - (x1 * x1) / count) / count;
-                if (Math.Abs(d1) < stats.Avg * stats.Avg * 1.0e-10) d1 = 0.0;
-                stats.Std = Math.Sqrt(d1);
+                double variance = (x2 - (x1 * x1) / count) / count;
+                if (Math.Abs(variance) < stats.Avg * stats.Avg * 1.0e-10) variance = 0.0;
+                stats.Std = Math.Sqrt(variance);
                 stats.Skew = x3 - 3.0 * x2 * stats.Avg + 3.0 * x1 * Math.Pow(stats.Avg, 2) - count * Math.Pow(stats.Avg, 3);
                 if (stats.Skew != 0) 
                     stats.Skew = stats.Std > 0 ? stats.Skew / (count * Math.Pow(stats.Std, 3)) : 0.0;
