@@ -192,11 +192,11 @@ namespace TSP_CalcFtrs
                 var ptMe = V[i];
                 var pt1 = V[n1];
                 var pt2 = V[n2];
-                PointF midPt = new PointF(pt1.X - ptMe.X, pt1.Y - ptMe.Y);
-                PointF xMidPt = new PointF(pt2.X - ptMe.X, pt2.Y - ptMe.Y);
+                PointF toPt1 = new PointF(pt1.X - ptMe.X, pt1.Y - ptMe.Y);
+                PointF toPt2 = new PointF(pt2.X - ptMe.X, pt2.Y - ptMe.Y);
 
-                double cosTheta = (midPt.X * xMidPt.X + midPt.Y * xMidPt.Y) / 
-                                  Math.Sqrt((midPt.X * midPt.X + midPt.Y * midPt.Y) * (xMidPt.X * xMidPt.X + xMidPt.Y * xMidPt.Y));
+                double cosTheta = (toPt1.X * toPt2.X + toPt1.Y * toPt2.Y) / 
+                                  Math.Sqrt((toPt1.X * toPt1.X + toPt1.Y * toPt1.Y) * (toPt2.X * toPt2.X + toPt2.Y * toPt2.Y));
                 // Rounding can put neighbours in line just past -1 or 1, where Acos gives NaN
                 cosTheta = Math.Max(-1.0, Math.Min(1.0, cosTheta));
                 cosangles.Add(cosTheta);
