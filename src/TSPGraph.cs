@@ -407,8 +407,7 @@ namespace TSP_CalcFtrs
             {
                 foreach (int j in NNEdge[i])
                 {
-                    int k = j;
-                    NNEdgeBidi[k].Add(i);
+                    NNEdgeBidi[j].Add(i);
                 }
                 NNEdgeBidi[i].AddRange(NNEdge[i]);
             }
@@ -428,9 +427,8 @@ namespace TSP_CalcFtrs
                     {
                         componentSize++;
                         int currentVertex = queue.Dequeue();
-                        foreach (int j in NNEdgeBidi[currentVertex])
+                        foreach (int k in NNEdgeBidi[currentVertex])
                         {
-                            int k = j;
                             if (vstate[k] == 0)
                             {
                                 vstate[k] = weaklyConnected;
