@@ -24,7 +24,7 @@ namespace TSP_CalcFtrs
         /// </summary>
         static TSPGraph()
         {
-            List<string> suffixes = new List<string>();
+            List<string> names = new List<string>();
 
             FeatureNames = new string[]
             {
@@ -47,10 +47,10 @@ namespace TSP_CalcFtrs
 
             foreach (object nn in NNs)
                 foreach (string ftr in NNFeatures)
-                    suffixes.Add(string.Format(ftr, nn));
+                    names.Add(string.Format(ftr, nn));
 
-            suffixes.AddRange(FeatureNames);
-            FeatureNames = suffixes.ToArray();
+            names.AddRange(FeatureNames);
+            FeatureNames = names.ToArray();
         }
 
         public List<string> Features = new List<string>();
